@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Concurrent;
+using Grpc.Net.Client;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace EvraNix.DirectConnect;
+
+class RequestInvokerPool(IServiceProvider serviceProvider) : IRequestInvokerPool, IDisposable
+{
+    /// <summary>
+    /// One DI scope per URL; services resolved from it, channel factory included, live until
+    /// Dispose.
+    /// </summary>
+    readonly ConcurrentDictionary<string, IServiceScope> _services = new();
+    
+    public IRequestInvoker Get(string url)
+    {
+        return _services.GetOrAdd(url, CreateScope).ServiceProvider.GetRequiredService<IRequestInvoker>();
+    }
+
+    private IServiceScope CreateScope(string url)
+    {
+        var x = serviceProvider.CreateAsyncScope();
+        var z = x.ServiceProvider.GetRequiredService<GrpcChannelScopeFactory>();
+        // The URL is captured here, so every channel this scope creates targets that address.
+        z.Factory = () =>
+        {
+            return GrpcChannel.ForAddress(url);
+        };
+        return x;
+    }
+
+    public void Dispose()
+    {
+        foreach (var s in _services.Values)
+            s.Dispose();
+    }
+}

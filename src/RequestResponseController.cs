@@ -1,0 +1,53 @@
+using System;
+using System.Buffers;
+using System.Collections.Concurrent;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using ProtoBuf;
+
+namespace EvraNix.DirectConnect;
+
+class RequestResponseController
+{
+    private readonly IServiceProvider _serviceProvider;
+    private readonly TypeRegister _typeRegister;
+    readonly ObjectSerializer _objectSerializer = new ObjectSerializer();
+    readonly ConcurrentDictionary<Type, Type> _adapterTypeByMessageType = new();
+    readonly ArrayBufferWriter<byte> _buffer = new();
+
+   
+    public RequestResponseController(IServiceProvider serviceProvider, TypeRegister typeRegister)
+    {
+        _serviceProvider = serviceProvider;
+        _typeRegister = typeRegister;
+    }
+   
+    public async Task<InvocationResult> Dispatch(Guid messageId, ReadOnlyMemory<byte> data)
+    {
+        var type = _typeRegister.GetRequiredType(messageId);
+        var request = Serializer.NonGeneric.Deserialize(type, data);
+
+        // The adapter is resolved by request type alone, so DI needs an
+        // IRequestResponseHandlerAdapter<T> for each request type.
+        var adapterType = _adapterTypeByMessageType.GetOrAdd(type, x=> typeof(IRequestResponseHandlerAdapter<>).MakeGenericType(x));
+        var adapter = (IRequestResponseHandlerAdapter)_serviceProvider.GetRequiredService(adapterType);
+
+        try
+        {
+            var result = await adapter.Handle(request);
+            // The result is tagged with its runtime type's id, and the client resolves the type
+            // from that id.
+            var r = _objectSerializer.Serialize(result);
+            return new InvocationResult(InvocationResultType.Object, r);
+        }
+        catch (FaultException ex)
+        {
+            // A FaultException becomes a Fault result; other exceptions propagate.
+            return new InvocationResult(InvocationResultType.Fault, _objectSerializer.Serialize(ex.GetFaultData()));
+        }
+        catch (Exception)
+        {
+            throw;
+        }
+    }
+}
