@@ -1,0 +1,6 @@
+namespace EvraNix.DirectConnect;
+
+public interface IRequestHandler<TRequest, TResponse>
+{
+    Task<TResponse> Handle(TRequest request);
+}

@@ -1,0 +1,6 @@
+namespace EvraNix.DirectConnect;
+
+public interface IRequestHandler<TRequest>
+{
+    Task Handle(TRequest request);
+}

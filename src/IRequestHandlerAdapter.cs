@@ -1,0 +1,6 @@
+namespace EvraNix.DirectConnect;
+
+interface IRequestHandlerAdapter
+{
+    Task Handle(object request);
+}

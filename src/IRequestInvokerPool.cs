@@ -1,0 +1,6 @@
+namespace EvraNix.DirectConnect;
+
+public interface IRequestInvokerPool
+{
+    IRequestInvoker Get(string url);
+}

@@ -1,0 +1,6 @@
+namespace EvraNix.DirectConnect;
+
+interface IRequestResponseHandlerAdapter
+{
+    Task<object> Handle(object request);
+}

@@ -1,0 +1,8 @@
+namespace EvraNix.DirectConnect;
+
+enum InvocationResultType
+{
+    Void,
+    Object,
+    Fault
+}
