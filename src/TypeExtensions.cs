@@ -12,4 +12,21 @@ static class TypeExtensions
     {
         return MD5.HashData(Encoding.UTF8.GetBytes(type.FullName!));
     }
+
+    /// <summary>
+    /// The first closed form of the open generic interface that the type implements, or a default
+    /// instance when it implements none.
+    /// </summary>
+    public static ImplementedInterface GetImplementedInterface(this Type type, Type openInterface)
+    {
+        var concrete = type.GetInterfaces().FirstOrDefault(x => x.IsGenericType && x.GetGenericTypeDefinition() == openInterface);
+        if (concrete == null)
+            return default;
+        return new ImplementedInterface
+        {
+            ArgumentType = concrete.GetGenericArguments()[0],
+            ConcreteInterface = concrete,
+            ImplementationType = type
+        };
+    }
 }
