@@ -1,6 +1,7 @@
 using System.Reflection;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Routing;
+using Grpc.Net.Client;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace EvraNix.DirectConnect;
@@ -33,6 +34,22 @@ public static class DirectConnectExtensions
                     typeof(RequestHandlerAdapter<,>).MakeGenericType(arguments));
             }
         }
+        services.AddScoped<IRequestInvoker, RequestInvoker>();
+        return services;
+    }
+
+    /// <summary>
+    /// Registers the pool and the remote RequestInvoker classes, and no handler, so every call
+    /// through the pool goes over a GrpcChannel to the pool's URL.
+    /// </summary>
+    public static IServiceCollection AddDirectConnectClient(this IServiceCollection services, params Assembly[] assemblies)
+    {
+        services.AddSingleton(new TypeRegister(assemblies));
+        services.AddSingleton<IRequestInvokerPool, RequestInvokerPool>();
+        services.AddScoped<GrpcChannelScopeFactory>();
+        services.AddScoped<GrpcChannel>(x => x.GetRequiredService<GrpcChannelScopeFactory>().Factory());
+        services.AddTransient(typeof(IRequestHandler<>), typeof(RequestInvoker<>));
+        services.AddTransient(typeof(IRequestHandler<,>), typeof(RequestInvoker<,>));
         services.AddScoped<IRequestInvoker, RequestInvoker>();
         return services;
     }
