@@ -9,13 +9,13 @@ class RequestInvokerPool(IServiceProvider serviceProvider) : IRequestInvokerPool
 {
     /// <summary>
     /// One DI scope per URL; services resolved from it, channel factory included, live until
-    /// Dispose.
+    /// Dispose. Lazy makes two threads asking for a new URL share one scope.
     /// </summary>
-    readonly ConcurrentDictionary<string, IServiceScope> _services = new();
+    readonly ConcurrentDictionary<string, Lazy<IServiceScope>> _services = new();
     
     public IRequestInvoker Get(string url)
     {
-        return _services.GetOrAdd(url, CreateScope).ServiceProvider.GetRequiredService<IRequestInvoker>();
+        return _services.GetOrAdd(url, x => new Lazy<IServiceScope>(() => CreateScope(x))).Value.ServiceProvider.GetRequiredService<IRequestInvoker>();
     }
 
     private IServiceScope CreateScope(string url)
@@ -33,6 +33,6 @@ class RequestInvokerPool(IServiceProvider serviceProvider) : IRequestInvokerPool
     public void Dispose()
     {
         foreach (var s in _services.Values)
-            s.Dispose();
+            s.Value.Dispose();
     }
 }
