@@ -52,6 +52,8 @@ class RequestInvoker<TRequest, TResponse> : IRequestHandler<TRequest, TResponse>
                 // default instead of throwing.
                 var data = Serializer.NonGeneric.Deserialize(_typeRegister.GetRequiredType(new Guid(reply.Result.MessageId.Span)), reply.Result.Data.Span);
                 return data is TResponse result ? result : default(TResponse)!;
+            case Reply.PayloadOneofCase.Empty:
+                return default(TResponse)!;
             case Reply.PayloadOneofCase.Fault:
                 var t = _typeRegister.GetRequiredType(new Guid(reply.Fault.MessageId.Span));
                 var fault = Serializer.NonGeneric.Deserialize(t, reply.Fault.Data.Span);

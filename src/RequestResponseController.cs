@@ -35,6 +35,9 @@ class RequestResponseController
         try
         {
             var result = await adapter.Handle(request);
+            // A null result has no type to tag, so it goes back as the empty reply.
+            if (result == null)
+                return new InvocationResult(InvocationResultType.Void);
             // The result is tagged with its runtime type's id, and the client resolves the type
             // from that id.
             var r = _objectSerializer.Serialize(result);
