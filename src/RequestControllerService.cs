@@ -10,12 +10,12 @@ namespace EvraNix.DirectConnect;
 class RequestControllerService(RequestResponseController requestResponseController, SingleRequestController singleRequestController)
     : RequestController.RequestControllerBase
 {
-    public override async Task<Reply> Send(ObjectEvenlope request, ServerCallContext context)
+    public override async Task<Reply> Send(ObjectEnvelope request, ServerCallContext context)
     {
         return (await requestResponseController.Dispatch(new Guid(request.MessageId.Span), request.Data.Memory)).ToReply();
     }
 
-    public override async Task<Reply> SendVoid(ObjectEvenlope request, ServerCallContext context)
+    public override async Task<Reply> SendVoid(ObjectEnvelope request, ServerCallContext context)
     {
         return (await singleRequestController.Dispatch(new Guid(request.MessageId.Span), request.Data.Memory)).ToReply();
     }

@@ -33,7 +33,7 @@ class RequestInvoker<TRequest> : IRequestHandler<TRequest>
         _buffer.Clear();
         Serializer.Serialize(_buffer, request);
 
-        var r = new ObjectEvenlope
+        var r = new ObjectEnvelope
         {
             Data = ByteString.CopyFrom(_buffer.WrittenSpan),
             MessageId = ByteString.CopyFrom(_messageId)

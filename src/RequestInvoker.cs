@@ -37,7 +37,7 @@ class RequestInvoker<TRequest, TResponse> : IRequestHandler<TRequest, TResponse>
         // bytes out.
         Serializer.Serialize(_buffer, request);
 
-        var r = new ObjectEvenlope
+        var r = new ObjectEnvelope
         {
             Data = ByteString.CopyFrom(_buffer.WrittenSpan),
             MessageId = ByteString.CopyFrom(_messageId)
