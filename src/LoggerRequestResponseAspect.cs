@@ -12,9 +12,9 @@ public class LoggerRequestResponseAspect<TRequest, TResponse>(IRequestHandler<TR
     {
         try
         {
-            var r= await next.Handle(request);
+            var response= await next.Handle(request);
             logger.LogInformation("Request {requestType} handled with {responseType}", typeof(TRequest).Name, typeof(TResponse).Name);
-            return r;
+            return response;
         }
         catch (Exception e)
         {

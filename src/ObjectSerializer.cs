@@ -17,7 +17,7 @@ class ObjectSerializer
     /// </summary>
     static readonly AsyncLocal<ArrayBufferWriter<byte>> _buffer = new();
     
-    static readonly ConcurrentDictionary<Type, byte[]> _messageId = new();
+    static readonly ConcurrentDictionary<Type, byte[]> _messageIdByType = new();
     public ObjectResult Serialize(object obj)
     {
         if(_buffer.Value == null)
@@ -28,7 +28,7 @@ class ObjectSerializer
         Serializer.Serialize(_buffer.Value!, obj);
 
         // NameHash runs once per type and is cached after that.
-        return new ObjectResult(_messageId.GetOrAdd(obj.GetType(), x => x.NameHash()),
+        return new ObjectResult(_messageIdByType.GetOrAdd(obj.GetType(), x => x.NameHash()),
             _buffer.Value!.WrittenMemory);
     }
 }

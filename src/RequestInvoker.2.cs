@@ -33,25 +33,25 @@ class RequestInvoker<TRequest> : IRequestHandler<TRequest>
         _buffer.Clear();
         Serializer.Serialize(_buffer, request);
 
-        var r = new ObjectEnvelope
+        var envelope = new ObjectEnvelope
         {
             Data = ByteString.CopyFrom(_buffer.WrittenSpan),
             MessageId = ByteString.CopyFrom(_messageId)
         };
 
         // Success arrives as Empty, and a Result reply falls to the default branch and throws.
-        var reply = await client.SendVoidAsync(r);
+        var reply = await client.SendVoidAsync(envelope);
 
         switch (reply.PayloadCase)
         {
             case Reply.PayloadOneofCase.Empty:
                 return;
             case Reply.PayloadOneofCase.Fault:
-                var t = _typeRegister.GetRequiredType(new Guid(reply.Fault.MessageId.Span));
-                var fault = Serializer.NonGeneric.Deserialize(t, reply.Fault.Data.Span);
+                var faultType = _typeRegister.GetRequiredType(new Guid(reply.Fault.MessageId.Span));
+                var fault = Serializer.NonGeneric.Deserialize(faultType, reply.Fault.Data.Span);
                 // The fault's type is looked up from the reply's id and wrapped in
                 // FaultException<T> for the caller.
-                throw (Exception)Activator.CreateInstance(typeof(FaultException<>).MakeGenericType(t), fault)!;
+                throw (Exception)Activator.CreateInstance(typeof(FaultException<>).MakeGenericType(faultType), fault)!;
         
             default: 
                 throw new ArgumentOutOfRangeException();

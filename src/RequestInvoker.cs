@@ -37,13 +37,13 @@ class RequestInvoker<TRequest, TResponse> : IRequestHandler<TRequest, TResponse>
         // bytes out.
         Serializer.Serialize(_buffer, request);
 
-        var r = new ObjectEnvelope
+        var envelope = new ObjectEnvelope
         {
             Data = ByteString.CopyFrom(_buffer.WrittenSpan),
             MessageId = ByteString.CopyFrom(_messageId)
         };
 
-        var reply = await client.SendAsync(r);
+        var reply = await client.SendAsync(envelope);
 
         switch (reply.PayloadCase)
         {
@@ -55,11 +55,11 @@ class RequestInvoker<TRequest, TResponse> : IRequestHandler<TRequest, TResponse>
             case Reply.PayloadOneofCase.Empty:
                 return default(TResponse)!;
             case Reply.PayloadOneofCase.Fault:
-                var t = _typeRegister.GetRequiredType(new Guid(reply.Fault.MessageId.Span));
-                var fault = Serializer.NonGeneric.Deserialize(t, reply.Fault.Data.Span);
+                var faultType = _typeRegister.GetRequiredType(new Guid(reply.Fault.MessageId.Span));
+                var fault = Serializer.NonGeneric.Deserialize(faultType, reply.Fault.Data.Span);
                 // Faults are rethrown as FaultException<T> of the fault's registered type, so
                 // callers catch by that type.
-                throw (Exception)Activator.CreateInstance(typeof(FaultException<>).MakeGenericType(t), fault)!;
+                throw (Exception)Activator.CreateInstance(typeof(FaultException<>).MakeGenericType(faultType), fault)!;
         
             default: 
                 throw new ArgumentOutOfRangeException();

@@ -20,14 +20,14 @@ class RequestInvokerPool(IServiceProvider serviceProvider) : IRequestInvokerPool
 
     private IServiceScope CreateScope(string url)
     {
-        var x = serviceProvider.CreateAsyncScope();
-        var z = x.ServiceProvider.GetRequiredService<GrpcChannelScopeFactory>();
+        var scope = serviceProvider.CreateAsyncScope();
+        var channelFactory = scope.ServiceProvider.GetRequiredService<GrpcChannelScopeFactory>();
         // The URL is captured here, so every channel this scope creates targets that address.
-        z.Factory = () =>
+        channelFactory.Factory = () =>
         {
             return GrpcChannel.ForAddress(url);
         };
-        return x;
+        return scope;
     }
 
     public void Dispose()

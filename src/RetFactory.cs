@@ -19,23 +19,23 @@ static class RetFactory
             case InvocationResultType.Object:
                 // CopyFrom copies the bytes, so the reply no longer points into the serializer's
                 // reused buffer.
-                ObjectResult r= ret.Result!.Value;
+                ObjectResult result= ret.Result!.Value;
                 return new Reply
                 {
                     Result = new()
                     {
-                        Data = ByteString.CopyFrom(r.Payload.Span),
-                        MessageId = ByteString.CopyFrom(r.MessageId.Span)
+                        Data = ByteString.CopyFrom(result.Payload.Span),
+                        MessageId = ByteString.CopyFrom(result.MessageId.Span)
                     }
                 };
             case InvocationResultType.Fault:
-                ObjectResult r1= ret.Result!.Value;
+                ObjectResult fault= ret.Result!.Value;
                 return new Reply
                 {
                     Fault = new()
                     {
-                        Data = ByteString.CopyFrom(r1.Payload.Span),
-                        MessageId = ByteString.CopyFrom(r1.MessageId.Span)
+                        Data = ByteString.CopyFrom(fault.Payload.Span),
+                        MessageId = ByteString.CopyFrom(fault.MessageId.Span)
                     }
                 };
             
