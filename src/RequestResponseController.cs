@@ -1,5 +1,4 @@
 using System;
-using System.Buffers;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
@@ -13,7 +12,6 @@ class RequestResponseController
     private readonly TypeRegister _typeRegister;
     readonly ObjectSerializer _objectSerializer = new ObjectSerializer();
     readonly ConcurrentDictionary<Type, Type> _adapterTypeByMessageType = new();
-    readonly ArrayBufferWriter<byte> _buffer = new();
 
    
     public RequestResponseController(IServiceProvider serviceProvider, TypeRegister typeRegister)
@@ -40,17 +38,12 @@ class RequestResponseController
                 return new InvocationResult(InvocationResultType.Void);
             // The result is tagged with its runtime type's id, and the client resolves the type
             // from that id.
-            var r = _objectSerializer.Serialize(result);
-            return new InvocationResult(InvocationResultType.Object, r);
+            return new InvocationResult(InvocationResultType.Object, _objectSerializer.Serialize(result));
         }
         catch (FaultException ex)
         {
             // A FaultException becomes a Fault result; other exceptions propagate.
             return new InvocationResult(InvocationResultType.Fault, _objectSerializer.Serialize(ex.GetFaultData()));
-        }
-        catch (Exception)
-        {
-            throw;
         }
     }
 }

@@ -45,9 +45,5 @@ class SingleRequestController
         {
             return new InvocationResult(InvocationResultType.Fault, _objectSerializer.Serialize(ex.GetFaultData()));
         }
-        catch (Exception)
-        {
-            throw;
-        }
     }
 }
